@@ -76,7 +76,9 @@ namespace KBpDidepWCF
                                 break;
                             case 0x06:
                                 Message request = encoder.ReadMessage(new ArraySegment<byte>(reader.ReadBytes(reader.Read7BitEncodedInt())), Buffers);
-                                ArraySegment<byte> reply = encoder.WriteMessage(Responder(servicio, request), int.MaxValue, Buffers);
+                                Message response = Responder(servicio, request);
+                                response.Headers.RelatesTo = request.Headers.MessageId;
+                                ArraySegment<byte> reply = encoder.WriteMessage(response, int.MaxValue, Buffers);
                                 writer.Write((byte)0x06);
                                 writer.Write7BitEncodedInt(reply.Count);
                                 writer.Write(reply.Array, reply.Offset, reply.Count);
@@ -120,9 +122,7 @@ namespace KBpDidepWCF
             }
             catch (TargetInvocationException exception)
             {
-                Message fault = Message.CreateMessage(request.Version, new FaultCode("Receiver"), exception.InnerException.Message, replyAction);
-                fault.Headers.RelatesTo = request.Headers.MessageId;
-                return fault;
+                return Message.CreateMessage(request.Version, new FaultCode("Receiver"), exception.InnerException.Message, replyAction);
             }
 
             StringBuilder xml = new StringBuilder();
@@ -142,9 +142,7 @@ namespace KBpDidepWCF
                 }
                 writer.WriteEndElement();
             }
-            Message response = Message.CreateMessage(request.Version, replyAction, XmlReader.Create(new StringReader(xml.ToString())));
-            response.Headers.RelatesTo = request.Headers.MessageId;
-            return response;
+            return Message.CreateMessage(request.Version, replyAction, XmlReader.Create(new StringReader(xml.ToString())));
         }
 
         static DataContractSerializer Serializador(string name, Type type)
