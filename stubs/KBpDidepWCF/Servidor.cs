@@ -1,12 +1,16 @@
 // Stand-in for the Kactus application server, for running and testing KBpDidepBD here, with no business logic:
-// it serves the IKBpDidepWCF contract over the net.tcp framing (duplex session, no security) on the loopback address.
+// it serves the IKBpDidepWCF contract over the net.tcp framing (duplex session under TLS) on the loopback address,
+// with a self-signed certificate for localhost that it keeps in the user's store and trusts as a root there.
 using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Text;
@@ -19,7 +23,9 @@ namespace KBpDidepWCF
     public static class Servidor
     {
         const string Ns = "http://kactus";
+        const string Sujeto = "CN=localhost, O=KBpDidepWCF";
         static readonly BufferManager Buffers = BufferManager.CreateBufferManager(0, int.MaxValue);
+        static readonly X509Certificate2 Certificado = BuscarCertificado();
 
         public static void Main(string[] args)
         {
@@ -71,7 +77,19 @@ namespace KBpDidepWCF
                             case 0x02:
                                 reader.ReadBytes(reader.Read7BitEncodedInt());
                                 break;
+                            case 0x09:
+                                reader.ReadBytes(reader.Read7BitEncodedInt());
+                                writer.Write((byte)0x0A);
+                                SslStream ssl = new SslStream(client.GetStream());
+                                ssl.AuthenticateAsServer(Certificado);
+                                reader = new BinaryReader(ssl);
+                                writer = new BinaryWriter(ssl);
+                                break;
                             case 0x0C:
+                                if (!(reader.BaseStream is SslStream))
+                                {
+                                    return;
+                                }
                                 writer.Write((byte)0x0B);
                                 break;
                             case 0x06:
@@ -143,6 +161,32 @@ namespace KBpDidepWCF
                 writer.WriteEndElement();
             }
             return Message.CreateMessage(request.Version, replyAction, XmlReader.Create(new StringReader(xml.ToString())));
+        }
+
+        /// <summary>
+        /// The certificate kept in the user's store, or a new one, valid for a year, added there and to the user's trusted roots.
+        /// </summary>
+        static X509Certificate2 BuscarCertificado()
+        {
+            using (X509Store my = new X509Store(StoreName.My, StoreLocation.CurrentUser))
+            using (X509Store root = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
+            {
+                my.Open(OpenFlags.ReadWrite);
+                X509Certificate2 certificado = my.Certificates.Find(X509FindType.FindBySubjectDistinguishedName, Sujeto, false)
+                    .FirstOrDefault(c => c.HasPrivateKey && c.NotAfter > DateTime.Now.AddDays(1));
+                if (certificado == null)
+                {
+                    CertificateRequest request = new CertificateRequest(Sujeto, RSA.Create(2048), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+                    SubjectAlternativeNameBuilder nombres = new SubjectAlternativeNameBuilder();
+                    nombres.AddDnsName("localhost");
+                    request.CertificateExtensions.Add(nombres.Build());
+                    certificado = request.CreateSelfSigned(DateTimeOffset.Now.AddMinutes(-5), DateTimeOffset.Now.AddYears(1));
+                    my.Add(certificado);
+                    root.Open(OpenFlags.ReadWrite);
+                    root.Add(X509CertificateLoader.LoadCertificate(certificado.RawData));
+                }
+                return certificado;
+            }
         }
 
         static DataContractSerializer Serializador(string name, Type type)
