@@ -18,7 +18,7 @@ namespace KBpDidepBD
             
         #region datos conexion sesion
 
-            ServiceReference.IAppServerService com;
+            ServiceReference.IKBpDidepWCF com;
             private object g_data_in;
             private object g_data_out;
             private string g_Txterror;
@@ -41,7 +41,7 @@ namespace KBpDidepBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            com = new ServiceWrapper<ServiceReference.IAppServerService>(valueA,valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKBpDidepWCF>(valueA,valueB).Channel;
         }
 
         private void OnChannelFaulted(Object sender, EventArgs e)

@@ -7,7 +7,7 @@ using KBpDidepBD.ServiceReference;
 
 namespace KBpDidepWCF
 {
-    public class Servicio : IAppServerService
+    public class Servicio : IKBpDidepWCF
     {
         static readonly Dictionary<string, List<object>> Registros = new Dictionary<string, List<object>>();
 

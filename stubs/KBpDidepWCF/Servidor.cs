@@ -118,7 +118,7 @@ namespace KBpDidepWCF
 
         static Message Responder(Servicio servicio, Message request)
         {
-            MethodInfo method = typeof(IAppServerService).GetMethods().First(m => m.GetCustomAttribute<OperationContractAttribute>().Action == request.Headers.Action);
+            MethodInfo method = typeof(IKBpDidepWCF).GetMethods().First(m => m.GetCustomAttribute<OperationContractAttribute>().Action == request.Headers.Action);
             string replyAction = method.GetCustomAttribute<OperationContractAttribute>().ReplyAction;
             ParameterInfo[] parameters = method.GetParameters();
             object[] values = new object[parameters.Length];

@@ -3,7 +3,7 @@ namespace KBpDidepBD.ServiceReference {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.ServiceModel.ServiceContractAttribute(Namespace="http://kactus", ConfigurationName="ServiceReference.IKBpDidepWCF", SessionMode=System.ServiceModel.SessionMode.Required)]
-    public interface IAppServerService {
+    public interface IKBpDidepWCF {
         
         [System.ServiceModel.OperationContractAttribute(Action="http://kactus/IKBpDidepWCF/AS_ApplyUpdates", ReplyAction="http://kactus/IKBpDidepWCF/AS_ApplyUpdatesResponse")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(object[]))]
