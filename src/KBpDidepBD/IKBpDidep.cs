@@ -11,7 +11,7 @@ namespace KBpDidepBD
     [Guid("63C1862E-ACA1-450E-9ED7-BFBC48F997A3")]
     public interface IKBpDidep
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

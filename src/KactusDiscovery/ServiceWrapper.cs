@@ -10,13 +10,13 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        /// <param name="valueA">Host of the application server.</param>
-        /// <param name="valueB">Port of the application server.</param>
-        public ServiceWrapper(string valueA, string valueB)
+        /// <param name="pStServidor">Host of the application server.</param>
+        /// <param name="pStPuerto">Port of the application server.</param>
+        public ServiceWrapper(string pStServidor, string pStPuerto)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.Transport);
             binding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
-            ChannelFactory<T> factory = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/"));
+            ChannelFactory<T> factory = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/"));
             Channel = factory.CreateChannel();
         }
     }
