@@ -363,11 +363,9 @@ namespace KBpDidepBD
 		
 		public DateTime BuscarFechaServidor()
 		{
-            DateTime dtFecha;
             try
             {
-                dtFecha = com.BuscarFechaServidor();
-                return dtFecha;
+                return com.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException exception)
             {
@@ -447,8 +445,7 @@ namespace KBpDidepBD
             try
             {
                 object[] arrData = (object[])pDataIN;
-                int result = com.GenerarRMT(arrData);
-                return result;
+                return com.GenerarRMT(arrData);
             }
 
             catch (System.ServiceModel.FaultException exception)
