@@ -23,7 +23,7 @@ namespace KBpDidepBD.Tests
         }
 
         [Fact]
-        public void ProgramLogin_InicioSesion_UsuarioVacioAnswers1()
+        public void ProgramLogin_InicioSesion_UsuarioVacioDevuelve1()
         {
             KBpDidep kbpDidep = new KBpDidep();
             kbpDidep.Set_Appserver("localhost", Puerto);
